@@ -558,6 +558,8 @@ public class Gradient : MonoBehaviour
 
     public void setCharColor(GameObject goc)
     {
+        // The character takes the third colour of the row in use.
+        goc.GetComponent<SpriteRenderer>().color = HexToColor((string)color3Array[randNumber]);
  
     }
     /// <summary>

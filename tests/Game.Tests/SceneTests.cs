@@ -266,6 +266,17 @@ public class SceneTests
         Assert.Equal(row(1), scene.gradient.cColor1);
     }
 
+    [Fact]
+    public void eachNewCharacterTakesThePalettesThirdColour()
+    {
+        play();
+        Assert.Equal(row(3), character.GetComponent<SpriteRenderer>().color);
+
+        run("end", "btn_play_game_fade_Out_Animation_Complate", "frames 30");
+        Assert.Equal(0, character.activeFloor);
+        Assert.Equal(row(3), character.GetComponent<SpriteRenderer>().color);
+    }
+
     // The rules the jobs rest on.
 
     [Fact]
