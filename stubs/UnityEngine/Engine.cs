@@ -15,7 +15,7 @@ namespace UnityEngine
         public static List<GameObject> scene = new List<GameObject>();
         internal static Dictionary<string, Object> resources = new Dictionary<string, Object>();
         internal static List<Object> toDestroy = new List<Object>();
-        public static float step = 1f / 60f;
+        const float step = 1f / 60f;
 
         /// <summary>
         /// Empties the scene and the resources before a new scene is built.
