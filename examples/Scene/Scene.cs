@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Tilemaps;
 using UnityEngine.UI;
@@ -183,9 +182,8 @@ public class Scene
                 break;
             default:
                 object[] args = arg == null ? new object[0] : new object[] { int.TryParse(arg, out number) ? number : arg };
-                List<GameObject> receivers = Engine.scene.Where(go => go.GetComponents<MonoBehaviour>().Any(b =>
-                    b.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                        .Any(m => m.Name == words[0] && m.GetParameters().Length == args.Length))).ToList();
+                List<GameObject> receivers = Engine.scene.Where(go => go.GetComponents<MonoBehaviour>()
+                    .Any(b => Engine.receiver(b, words[0], args.Length) != null)).ToList();
                 if (receivers.Count == 0)
                 {
                     return "no object of the scene receives " + line;

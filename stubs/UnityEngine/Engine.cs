@@ -67,8 +67,17 @@ namespace UnityEngine
         static void call(MonoBehaviour b, string name)
         {
             if (b.destroyed || !b.gameObject.activeInHierarchy) return;
-            MethodInfo method = b.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes);
+            MethodInfo method = receiver(b, name, 0);
             if (method != null) method.Invoke(b, BindingFlags.DoNotWrapExceptions, null, null, null);
+        }
+
+        /// <summary>
+        /// The method of that name, public or private, that takes that many arguments, or null.
+        /// </summary>
+        public static MethodInfo receiver(Component c, string name, int argCount)
+        {
+            return c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == argCount);
         }
 
         static IEnumerable<GameObject> tree(GameObject go)

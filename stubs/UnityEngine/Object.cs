@@ -148,8 +148,7 @@ namespace UnityEngine
         {
             foreach (Component c in components.ToArray())
             {
-                MethodInfo method = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
+                MethodInfo method = Engine.receiver(c, methodName, args.Length);
                 if (method != null) method.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null);
             }
         }
