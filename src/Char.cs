@@ -132,7 +132,7 @@ public class Char : MonoBehaviour
 
     private string GetHash(string usedString)
     {
-        SHA256 sha256 = SHA256.Create();
+        using SHA256 sha256 = SHA256.Create();
 
         // The key is appended once more before hashing.
         byte[] buffer = Encoding.UTF8.GetBytes(usedString + secretKey);

@@ -308,7 +308,7 @@ public class GameScript : MonoBehaviour
 		}
         
         //random char       
-        int randChar = (int)(UnityEngine.Random.value * 3);
+        int randChar = UnityEngine.Random.Range(0, 3);
         GameObject charGo = (GameObject)Instantiate((GameObject)baseChars[randChar], new Vector3(0, -3, 0), Quaternion.identity);
         charGo.transform.position = new Vector3(0,-3,0);
         baseChar = charGo.GetComponent<Char>();
@@ -410,7 +410,7 @@ public class GameScript : MonoBehaviour
 				tilesFlag = 75f;
 			}
 			// Floors 1 to 3 use indexes 1 to 5 and later floors use 1 to 22. Index 0 is kept for
-			// floor 0 and 23 for continue. If Random.value is 1.0 the index goes one past the top.
+			// floor 0 and 23 for continue.
 			float numberPool = 22;
 			if (i < 4) {
 				numberPool = 5;
@@ -430,7 +430,7 @@ public class GameScript : MonoBehaviour
 			if (i == 0) {
 				baseTile = (GameObject)tiles [0];
 			} else {
-				randomFloorI = (int)(UnityEngine.Random.value * numberPool)+1;
+				randomFloorI = UnityEngine.Random.Range(0, (int)numberPool)+1;
 				baseTile = (GameObject)tiles [randomFloorI];
 			}
 
