@@ -250,11 +250,11 @@ public class GameScript : MonoBehaviour
 
 		// Keeps only the floors from activeFloor-1 to activeFloor+1 active, and hides the one two
 		// floors below.
-		int floorMinusOne = activeFloor - 2;
-		if (floorMinusOne >= 0) {
-			GameObject floorMinusOneTileMap = (GameObject)allFloors [floorMinusOne];
-			if(floorMinusOneTileMap != null){
-				floorMinusOneTileMap.SetActive (false);	
+		int floorMinusTwo = activeFloor - 2;
+		if (floorMinusTwo >= 0) {
+			GameObject floorMinusTwoTileMap = (GameObject)allFloors [floorMinusTwo];
+			if(floorMinusTwoTileMap != null){
+				floorMinusTwoTileMap.SetActive (false);	
 			}
 		}
 
@@ -263,10 +263,9 @@ public class GameScript : MonoBehaviour
 
 	void initActiveFloor(){
 		int activeFloor = baseChar.activeFloor;
-		int activeFloor0 = activeFloor;
 		int activeFloor1 = activeFloor + 1;
 
-		GameObject floor0 = (GameObject)allFloors [activeFloor0];
+		GameObject floor0 = (GameObject)allFloors [activeFloor];
 		if (floor0 != null) {
 			floor0.SetActive (true);
 
@@ -524,20 +523,19 @@ public class GameScript : MonoBehaviour
 			//错开一层
 			float moveFloorDifHeight = moveFloor * tilesHeight;		
 			
-			RectTransform thisrr = mainObject.GetComponent<RectTransform>();
+			RectTransform mainObjectRect = mainObject.GetComponent<RectTransform>();
 			// The pivot is in normalized units, and this assumes the RectTransform is 100 units
 			// tall, so a world shift of h becomes h/100 of pivot. Moving the position by the same
 			// amount keeps the tower still on screen while the zoom centre moves.
-			thisrr.pivot = new Vector2(thisrr.pivot.x, thisrr.pivot.y+moveFloorDifHeight/100);
+			mainObjectRect.pivot = new Vector2(mainObjectRect.pivot.x, mainObjectRect.pivot.y+moveFloorDifHeight/100);
 			mainObject.transform.position = new Vector3(mainObject.transform.position.x, mainObject.transform.position.y+moveFloorDifHeight, mainObject.transform.position.z);
 			
 			//修正personor的位置
 			float cameraDif = mainCam.transform.position.y - mainObject.transform.position.y;
 			
-			RectTransform thisrr2 = mainObject.GetComponent<RectTransform>();
 			// This shifts the zoom centre to the camera height, 0.05 of pivot (5 units) lower. The
 			// position change of cameraDif - 5 makes up for it.
-			thisrr2.pivot = new Vector2(thisrr.pivot.x, thisrr2.pivot.y+cameraDif/ 100-0.05f);
+			mainObjectRect.pivot = new Vector2(mainObjectRect.pivot.x, mainObjectRect.pivot.y+cameraDif/ 100-0.05f);
 			mainObject.transform.position = new Vector3(mainObject.transform.position.x, mainObject.transform.position.y+cameraDif - 5, mainObject.transform.position.z);
 
 			HomeScript homeScript = gameObject.GetComponent<HomeScript>();
@@ -701,8 +699,8 @@ public class GameScript : MonoBehaviour
                 // pivot shifts and the zoom from endGame.
                 tPos.y = 0;
 
-                RectTransform thisrr = mainObject.GetComponent<RectTransform>();
-                thisrr.pivot = new Vector2(0.5f, 0.5f);
+                RectTransform mainObjectRect = mainObject.GetComponent<RectTransform>();
+                mainObjectRect.pivot = new Vector2(0.5f, 0.5f);
 
                 mainObject.GetComponent<Animator>().StopPlayback();
                 mainObject.GetComponent<Animator>().enabled = false;
