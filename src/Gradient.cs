@@ -46,21 +46,21 @@ public class Gradient : MonoBehaviour
         // parse. A shorter string throws ArgumentOutOfRangeException and a non-hex pair throws
         // FormatException. Alpha is always 255, and the Color32 to Color conversion divides by
         // 255, so "FF8000" becomes (1, 0.502, 0, 1).
-        byte a = byte.Parse(hex.Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
-        byte b = byte.Parse(hex.Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
-        byte d = byte.Parse(hex.Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
+        byte r = byte.Parse(hex.Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
+        byte g = byte.Parse(hex.Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
+        byte b = byte.Parse(hex.Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
 
-        return new Color32(a, b, d, 255);
+        return new Color32(r, g, b, 255);
     }
     private Color HexToColorVal(string hex, byte dif)
     {
-        byte a = byte.Parse(hex.Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
-        byte b = byte.Parse(hex.Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
-        byte d = byte.Parse(hex.Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
+        byte r = byte.Parse(hex.Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
+        byte g = byte.Parse(hex.Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
+        byte b = byte.Parse(hex.Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
 
         // Byte addition wraps modulo 256 in the default unchecked context: 0xF0 plus 0x20 gives
         // 0x10, not 0xFF.
-        return new Color32((byte)(a + dif), (byte)(b + dif), (byte)(d + dif), 255);
+        return new Color32((byte)(r + dif), (byte)(g + dif), (byte)(b + dif), 255);
     }
     // 컬러 배열 넣기.
     public void initArray()
@@ -466,14 +466,13 @@ public class Gradient : MonoBehaviour
     // 새로운 배경 색으로 변경 하기 위한 초기화.
     public void initColorWithAnim()
     {
-        string c1Str="314755", c2Str="26a0da", c3Str="222222";
+        string c1Str="314755", c2Str="26a0da";
 
     
         // The casts assume every entry is a string. The index comes from randomColor, and the
         // lists must already be filled.
         c1Str = (string)color1Array[randNumber];
         c2Str = (string)color2Array[randNumber];
-        c3Str = (string)color3Array[randNumber];
 
         nColor1 = HexToColor(c1Str);
         nColor2 = HexToColor(c2Str);
@@ -505,11 +504,10 @@ public class Gradient : MonoBehaviour
     // 컬러 설정하기.
     public void initColor()
     {
-        string c1Str="314755", c2Str="26a0da", c3Str="222222";
+        string c1Str="314755", c2Str="26a0da";
 
         c1Str = (string)color1Array[randNumber];
         c2Str = (string)color2Array[randNumber];
-        c3Str = (string)color3Array[randNumber];
 
         // This also sets the current colours, so a later initColorWithAnim fades away from this
         // palette.
