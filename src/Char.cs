@@ -46,7 +46,6 @@ public class Char : MonoBehaviour
             {
                 Debug.Log("H1:" + _activeFloorHash + "  H2:" + activeFloorHash );
                 TopFloor topFloor = other.GetComponent<TopFloor>();
-                GameObject b_other = other.gameObject;
                 topFloor.StartTopAnim();
 
                 // The count and its hash are updated together so the next check still passes.
@@ -54,7 +53,7 @@ public class Char : MonoBehaviour
                 activeFloorHash = calcHashString(activeFloor);
                 gameScript.nextFloor();
                 // The floor line is hidden so the same floor cannot be counted twice.
-                b_other.SetActive(false);
+                other.gameObject.SetActive(false);
 
             }
           
